@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DebugItem : MonoBehaviour {
+  void Awake(){
+    Destroy(gameObject);
+  }
+}

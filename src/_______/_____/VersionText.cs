@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class VersionText : MonoBehaviour {
+    public VersionText () {
+    }
+
+    void Awake () {
+        Destroy (gameObject);
+    }
+
+}
