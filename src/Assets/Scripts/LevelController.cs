@@ -192,7 +192,7 @@ public class LevelController : MonoBehaviour
         var productId = id2Level[num + 1];
         IAPManager.Instance.Purchase(productId, (pid, result) =>
         {
-            if (result == IAPManager.ResultStatus.Success)
+            if (result == IAPManager.ResultStatus.Succeed)
             {
                 unlockLevel(num + 1);
             }

@@ -11,6 +11,13 @@ public enum SEtype
 	Star,
 	View_Level,
 	View_Stage,
+	Select,
+	Hint,
+	Slide,
+	Roll,
+	Burst,
+	Clear,
+	Complete,
 }
 
 public class SoundController : MonoBehaviour
@@ -38,7 +45,7 @@ public class SoundController : MonoBehaviour
 			bgm = transform.Find ("BGM").GetComponent<AudioSource> ();
 			_bgmTop = bgmTop;
 			_bgmGame = bgmGame;
-			_seSources = new AudioSource[8];
+			_seSources = new AudioSource[System.Enum.GetValues(typeof(SEtype)).Length];
 			for (int i = 0; i < _seSources.Length; i++) {
 				_seSources [i] = transform.Find ("SE" + i).GetComponent<AudioSource> ();
 			}

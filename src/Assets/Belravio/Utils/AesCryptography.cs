@@ -68,7 +68,7 @@ namespace Belravio
                 {
                     using (var cStream = new CryptoStream(mStream, decrypt, CryptoStreamMode.Read))
                     {
-                        cStream.Read(decrypted, 0, decrypted.Length);
+                        cStream.ReadAtLeast(decrypted, decrypted.Length, false);
                     }
                 }
 

@@ -1,0 +1,9 @@
+/// <summary>
+/// ブロックのタイプ
+/// </summary>
+public enum BlockType
+{
+	Normal,
+	Start,
+	Goal,
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// ブロックの移動方向
+/// </summary>
+public enum MoveDirection
+{
+	Top,
+	Bottom,
+	Right,
+	Left,
+}

@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the game through the example's scenes, as the example program does, and reads what it prints.
+static class Play
+{
+    public static string Prefs;
+
+    // A first start on fresh prefs (or on the given prefs file, as after a restart).
+    public static void Boot(string lang = "en", string version = "1.0.0", string prefs = null)
+    {
+        Prefs = prefs ?? Path.GetTempFileName();
+        if (prefs == null) File.Delete(Prefs);
+        LevelController.isAutoGotoStage = false;
+        Scenes.Boot(lang, version, Prefs);
+    }
+
+    // Runs the typed commands and returns everything printed meanwhile.
+    public static string Run(params string[] commands)
+    {
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        try { foreach (var c in commands) Touch.Command(c); }
+        finally { Console.SetOut(console); }
+        return output.ToString();
+    }
+
+    public static GameObject Find(string name) { return GameObject.Find(name); }
+}
