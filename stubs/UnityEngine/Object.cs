@@ -163,7 +163,7 @@ namespace UnityEngine
             var own = GetComponent<T>();
             if (own != null) return own;
             foreach (var child in transform.children)
-                if (child.gameObject.activeInHierarchy)
+                if (child.gameObject.activeSelf)
                 {
                     var found = child.gameObject.GetComponentInChildren<T>();
                     if (found != null) return found;
