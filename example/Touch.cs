@@ -48,6 +48,7 @@ public static class Touch
         var block = drag == null ? null : drag.blockObjs.FirstOrDefault(b => b != null && b.nowPosition == new Vector2(cell[0], cell[1]));
         if (block == null) { Console.WriteLine("no block on " + parts[0]); return; }
         if (EventSystem.current != null && !EventSystem.current.enabled) { Console.WriteLine("input is blocked"); return; }
+        if (!block.GetComponent<Image>().raycastTarget) { Console.WriteLine("block on " + parts[0] + " takes no touch"); return; }
         var to = parts[1] switch { "up" => new Vector2(0, 1000), "down" => new Vector2(0, -1000), "left" => new Vector2(-1000, 0), _ => new Vector2(1000, 0) };
         var data = new PointerEventData { pressPosition = Vector2.zero, position = to, pointerPressRaycast = new RaycastResult { gameObject = block.gameObject } };
         drag.OnBeginDrag(data);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -11,21 +12,29 @@ static class Play
     public static string Prefs;
 
     // A first start on fresh prefs (or on the given prefs file, as after a restart).
-    public static void Boot(string lang = "en", string version = "1.0.0", string prefs = null)
+    // Returns what the start printed.
+    public static string Boot(string lang = "en", string version = "1.0.0", string prefs = null)
     {
         Prefs = prefs ?? Path.GetTempFileName();
         if (prefs == null) File.Delete(Prefs);
         LevelController.isAutoGotoStage = false;
-        Scenes.Boot(lang, version, Prefs);
+        // A new process: the language is read again.
+        typeof(Belravio.Singleton<LocalizationManager>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        return Capture(() => Scenes.Boot(lang, version, Prefs));
     }
 
     // Runs the typed commands and returns everything printed meanwhile.
     public static string Run(params string[] commands)
     {
+        return Capture(() => { foreach (var c in commands) Touch.Command(c); });
+    }
+
+    static string Capture(Action action)
+    {
         var output = new StringWriter();
         var console = Console.Out;
         Console.SetOut(output);
-        try { foreach (var c in commands) Touch.Command(c); }
+        try { action(); }
         finally { Console.SetOut(console); }
         return output.ToString();
     }

@@ -38,12 +38,12 @@ namespace UnityEngine
         // Unity's start: the first scene, then every [RuntimeInitializeOnLoadMethod] (AfterSceneLoad), then frames.
         public static void Start(string firstScene)
         {
-            foreach (var go in objects.ToArray()) go.destroyed = true;
+            foreach (var go in objects.ToArray()) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear(); sceneQueue.Clear(); touching.Clear();
             Time.time = 0;
             LeanTween.cancelAll();
             LoadNow(firstScene, LoadSceneMode.Single);
-            foreach (var type in AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()))
+            foreach (var type in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetReferencedAssemblies().Any(r => r.Name == typeof(Host).Assembly.GetName().Name)).SelectMany(a => a.GetTypes()))
                 foreach (var m in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                     if (m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>() != null) m.Invoke(null, null);
         }

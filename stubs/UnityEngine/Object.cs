@@ -179,16 +179,17 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && !mb.destroyed) Host.Call(mb, methodName, value);
         }
 
+        // By name, or by a path of names whose last parts the object's hierarchy ends with.
         public static GameObject Find(string name)
         {
+            var parts = name.Split('/');
             foreach (var go in Host.ActiveObjects())
-                if (go.transform.parent == null && go.name == name.Split('/')[0])
-                {
-                    var found = name.Contains('/') ? go.transform.Find(name.Substring(name.IndexOf('/') + 1)) : go.transform;
-                    if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
-                }
-            if (!name.Contains('/'))
-                foreach (var go in Host.ActiveObjects()) if (go.name == name) return go;
+            {
+                var t = go.transform;
+                int i = parts.Length - 1;
+                while (i >= 0 && t != null && t.gameObject.name == parts[i]) { t = t.parent; i--; }
+                if (i < 0) return go;
+            }
             return null;
         }
 

@@ -160,8 +160,10 @@ namespace UnityEngine
 
         internal bool Overlaps(BoxCollider2D other)
         {
-            Vector3 a = transform.position, b = other.transform.position;
-            return Math.Abs(a.x - b.x) * 2 < size.x + other.size.x && Math.Abs(a.y - b.y) * 2 < size.y + other.size.y;
+            // size is in the collider's local space, as in Unity: scaled by the object's lossyScale
+            Vector3 a = transform.position, b = other.transform.position, sa = transform.lossyScale, sb = other.transform.lossyScale;
+            return Math.Abs(a.x - b.x) * 2 < Math.Abs(size.x * sa.x) + Math.Abs(other.size.x * sb.x)
+                && Math.Abs(a.y - b.y) * 2 < Math.Abs(size.y * sa.y) + Math.Abs(other.size.y * sb.y);
         }
     }
 }
