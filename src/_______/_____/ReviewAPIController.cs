@@ -17,6 +17,7 @@ public class ReviewAPIController : MonoBehaviour
 			: REVIEW_URL_ANDROID);
 
 		SaveController.player.isReview = true;
+		if (isStage2Open) SaveController.player.levelOpen [1] = true;
 		SaveController.Save ();
 	}
 
