@@ -168,6 +168,7 @@ public class GameTests
         Assert.Equal(hints - 1, SaveController.player.hintNum);
         Assert.Equal((hints - 1).ToString(), Text("Footer/HintButton/HintNum"));
         Assert.Equal(5, GameObject.FindGameObjectsWithTag("Hint").Length);
+        Assert.Equal(100 / 255f, GameObject.FindGameObjectsWithTag("Hint")[0].GetComponent<UnityEngine.UI.Image>().color.a);
         Assert.False(Game.hintCont.hintButton.interactable);
     }
 
