@@ -59,6 +59,4 @@ public static class Ui
         if (onClick != null) button.onClick.AddListener(() => onClick());
         return button;
     }
-
-    public static T Find<T>(GameObject root, string path) { return root.transform.Find(path).GetComponent<T>(); }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -38,6 +37,4 @@ static class Play
         finally { Console.SetOut(console); }
         return output.ToString();
     }
-
-    public static GameObject Find(string name) { return GameObject.Find(name); }
 }

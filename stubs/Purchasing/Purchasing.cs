@@ -24,8 +24,7 @@ namespace UnityEngine.Purchasing {
 
     public enum PurchaseFailureReason {
         UserCancelled,
-        PaymentDeclined,
-        ProductUnavailable
+        PaymentDeclined
     }
 
     public enum PurchaseProcessingResult {
@@ -150,11 +149,6 @@ namespace UnityEngine.Purchasing {
 
         public void InitiatePurchase(string productId) {
             var product = collection.WithID(productId);
-            if (product == null) {
-                Console.WriteLine("[IAP] purchase " + productId + ": unknown product");
-                listener.OnPurchaseFailed(new Product(new ProductDefinition(productId, ProductType.Consumable)), PurchaseFailureReason.ProductUnavailable);
-                return;
-            }
             if (!UnityPurchasing.paid) {
                 Console.WriteLine("[IAP] purchase " + productId + ": not paid, declined");
                 listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);

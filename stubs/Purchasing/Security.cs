@@ -56,13 +56,13 @@ namespace UnityEngine.Purchasing.Security {
             var text = JsonSerializer.Serialize(new Dictionary<string, string> {
                 { "Store", "StandInStore" }, { "TransactionID", transactionId }, { "ProductID", productId },
                 { "PurchaseDate", r.purchaseDate.ToString("o") } });
-            lock (issued) issued[text] = r;
+            issued[text] = r;
             return text;
         }
 
         internal static IssuedReceipt Find(string receipt) {
             IssuedReceipt r;
-            lock (issued) return issued.TryGetValue(receipt, out r) ? r : null;
+            return issued.TryGetValue(receipt, out r) ? r : null;
         }
     }
 }

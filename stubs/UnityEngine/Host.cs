@@ -19,6 +19,7 @@ namespace UnityEngine
         internal static readonly List<(string name, LoadSceneMode mode, AsyncOperation op, bool unload)> sceneQueue = new List<(string, LoadSceneMode, AsyncOperation, bool)>();
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
+        static readonly Dictionary<(Type, string, bool), MethodInfo> messages = new Dictionary<(Type, string, bool), MethodInfo>();
         internal static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         internal static bool buildingScene, buildingPrefab;
         internal static string ActiveScene = "";
@@ -112,15 +113,22 @@ namespace UnityEngine
         // A Unity message: the method of that name on the most derived class, public or not.
         internal static object Call(MonoBehaviour target, string name, object arg)
         {
-            for (var type = target.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+            var key = (target.GetType(), name, arg != null);
+            if (!messages.TryGetValue(key, out var method)) messages[key] = method = FindMessage(key.Item1, name, arg != null);
+            if (method == null) return null;
+            try { return method.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { arg }); }
+            catch (TargetInvocationException e) { Debug.LogError(e.InnerException); return null; }
+        }
+
+        static MethodInfo FindMessage(Type type, string name, bool withArg)
+        {
+            for (; type != null && type != typeof(MonoBehaviour); type = type.BaseType)
             {
                 var methods = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .Where(m => m.Name == name).ToList();
-                var method = methods.FirstOrDefault(m => m.GetParameters().Length == (arg == null ? 0 : 1))
+                var method = methods.FirstOrDefault(m => m.GetParameters().Length == (withArg ? 1 : 0))
                     ?? methods.FirstOrDefault(m => m.GetParameters().Length == 0);
-                if (method == null) continue;
-                try { return method.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { arg }); }
-                catch (TargetInvocationException e) { Debug.LogError(e.InnerException); return null; }
+                if (method != null) return method;
             }
             return null;
         }
