@@ -18,7 +18,8 @@ public static partial class Scenes
         Ui.Add<SoundController>(sound, "bgmTop", new AudioClip("bgm_top"), "bgmGame", new[] { new AudioClip("bgm_game1"), new AudioClip("bgm_game2") });
         foreach (var name in new[] { "BGM" }.Concat(Enumerable.Range(0, Enum.GetValues(typeof(SEtype)).Length).Select(i => "SE" + i)))
             Ui.Add<AudioSource>(Ui.Node(name, sound));
-        Ui.Add<DebugItem>(Ui.Node("DebugItem"));
+        var debugItem = Ui.Node("DebugItem");
+        Ui.Add<DebugItem>(debugItem);
         Ui.Add<VersionText>(Ui.Label(null, "VersionText", "v" + Application.version).gameObject);
 
         var canvas = Ui.Node("Canvas");
@@ -71,8 +72,8 @@ public static partial class Scenes
         var levelObj = Ui.Node("Level", canvas, false);
         var levelScroll = Ui.Add<ScrollRectEx>(Ui.Node("LevelScroll", levelObj));
         Ui.Button(levelObj, "LevelBack", () => levelObj.SetActive(false));
-        Ui.Button(levelObj, "DebugOpenLevel", level.Debug_OpenLevel);
-        Ui.Button(levelObj, "DebugConsumeAllProducts", () => IAPManager.Instance.Debug_ConsumeAllProducts());
+        Ui.Button(debugItem, "DebugOpenLevel", level.Debug_OpenLevel);
+        Ui.Button(debugItem, "DebugConsumeAllProducts", () => IAPManager.Instance.Debug_ConsumeAllProducts());
         var reviewDialog = Ui.Node("ReviewDialog", canvas, false);
         Ui.Button(reviewDialog, "Level2Review", () => { level.PushReview(); reviewDialog.SetActive(false); });
         Ui.Button(reviewDialog, "ReviewCancel", () => reviewDialog.SetActive(false));
@@ -99,8 +100,8 @@ public static partial class Scenes
         var stageObj = Ui.Node("Stage", canvas, false);
         var stageScroll = Ui.Add<ScrollRectEx>(Ui.Node("StageScroll", stageObj));
         Ui.Button(stageObj, "StageBack", () => stageObj.SetActive(false));
-        Ui.Button(stageObj, "DebugClearStage1", stage.Debug_ClearStage1);
-        Ui.Button(stageObj, "DebugClearStage10", stage.Debug_ClearStage10);
+        Ui.Button(debugItem, "DebugClearStage1", stage.Debug_ClearStage1);
+        Ui.Button(debugItem, "DebugClearStage10", stage.Debug_ClearStage10);
         Ui.Set(stage, "stageObj", stageObj);
         Ui.Set(stage, "headerImg", Ui.Picture(stageObj, "Header"));
         Ui.Set(stage, "levelTxt", Ui.Label(stageObj, "StageLevel"));

@@ -149,21 +149,27 @@ public class IndexTests
         Play.Run("tap 3", "wait 1");
         Assert.Null(Object.FindObjectOfType<IndexController>());
         Assert.Equal(2, StageController.now);
+        Assert.True(GameObject.Find("Fade").GetComponent<Canvas>().sortingOrder > GameObject.Find("Canvas").GetComponent<Canvas>().sortingOrder);
+        output = Play.Run("wait 2", "tap PauseButton", "tap StageSelectButton", "wait 2");
+        Assert.Contains("[GA] screen StageSelect-1", output);
     }
 
     [Fact]
-    public void DebugButtonsClearStagesAndOpenTheNextLevelAndSave()
+    public void DebugHandlersClearStagesOpenTheNextLevelAndSave()
     {
         Play.Boot();
-        Play.Run("tap Start", "tap Level1", "tap DebugClearStage1");
+        Play.Run("tap Start", "tap Level1");
+        var stage = GameObject.Find("Canvas").GetComponent<StageController>();
+        stage.Debug_ClearStage1();
         Assert.Equal("star3", Sprite("StageContent/1/StageImage").name);
         Assert.Equal("star0", Sprite("StageContent/4/StageImage").name);
-        for (int i = 0; i < 4; i++) Play.Run("tap DebugClearStage10");
+        for (int i = 0; i < 4; i++) stage.Debug_ClearStage10();
         Assert.Equal("123/300", Text("StageTotalStar"));
         Assert.NotNull(GameObject.Find("Level2/locked"));
-        Play.Run("tap DebugClearStage10");
+        stage.Debug_ClearStage10();
         Assert.Equal("0/300", Text("Level2/progress/Text"));
-        Play.Run("tap DebugOpenLevel");
+        GameObject.Find("Canvas").GetComponent<LevelController>().Debug_OpenLevel();
+        Assert.Contains("[IAP] initialized with", Play.Capture(IAPManager.Instance.Debug_ConsumeAllProducts));
         Play.Boot(prefs: Play.Prefs);
         Assert.Equal(51, SaveController.player.stars.Count(s => s == 3));
         Assert.True(SaveController.player.levelOpen[2]);
@@ -184,6 +190,7 @@ public class IndexTests
         start.OnPointerUp(null);
         Assert.Equal(Vector2.zero, startText.anchoredPosition);
         Play.Run("tap Start");
+        Assert.Null(GameObject.Find("DebugOpenLevel"));
         var level = GameObject.Find("Level3");
         level.GetComponent<Button>().interactable = false;
         Play.Run("wait 0.1");

@@ -28,7 +28,7 @@ static class Play
         return Capture(() => { foreach (var c in commands) Touch.Command(c); });
     }
 
-    static string Capture(Action action)
+    public static string Capture(Action action)
     {
         var output = new StringWriter();
         var console = Console.Out;

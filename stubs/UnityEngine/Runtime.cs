@@ -149,7 +149,7 @@ namespace UnityEngine
         public static Camera main { get { return GameObject.FindGameObjectsWithTag("MainCamera").Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c != null); } }
     }
 
-    public class Canvas : Behaviour { public Camera worldCamera { get; set; } }
+    public class Canvas : Behaviour { public Camera worldCamera { get; set; } public int sortingOrder { get; set; } }
 
     public class Collider2D : Behaviour { }
 

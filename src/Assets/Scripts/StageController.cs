@@ -31,7 +31,7 @@ public class StageController : MonoBehaviour
 
 	public void Init ()
 	{
-		AnalyticsManager.ViewScreen("StageSelect-" + (now+1));
+		AnalyticsManager.ViewScreen("StageSelect-" + (LevelController.now+1));
 		
 		headerImg.color = ColorList.LevelColor [LevelController.now];
 		levelTxt.text = "Level " + (LevelController.now + 1);

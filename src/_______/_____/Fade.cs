@@ -22,6 +22,7 @@ public class Fade : MonoBehaviour
 		if (instance == null) {
 			var go = new GameObject ("Fade");
 			DontDestroyOnLoad (go);
+			go.AddComponent<Canvas> ().sortingOrder = 100;
 			instance = go.AddComponent<Fade> ();
 			instance.overlay = go.AddComponent<Image> ();
 			instance.overlay.color = new Color (0f, 0f, 0f, 0f);
