@@ -3,6 +3,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -17,9 +18,9 @@ public static class Touch
         switch (parts[0])
         {
             case "tap": Tap(arg); break;
-            case "drag": Drag(arg); break;
-            case "wait": Host.Run(float.Parse(arg, CultureInfo.InvariantCulture)); return;
-            case "background": Background(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+            case "drag" when Regex.IsMatch(arg ?? "", @"^\d+,\d+ \S+$"): Drag(arg); break;
+            case "wait" when float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds): Host.Run(seconds); return;
+            case "background" when float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var away): Background(away); break;
             case "show": Console.Write(Show(arg)); return;
             default: Console.WriteLine("commands: tap NAME, drag X,Y up|down|left|right, wait SECONDS, background SECONDS, show [NAME]"); return;
         }

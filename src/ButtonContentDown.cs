@@ -87,8 +87,9 @@ public class ButtonContentDown : MonoBehaviour, IPointerDownHandler, IPointerUpH
   public void OnPointerUp(PointerEventData eventData) {
     if(!myButton.IsInteractable()) return;
     SoundController.PlaySE(SEtype.Select);
+    bool pressed = isPush || !isDown;
     UpDown(false);
-    Invoke("ReleaseButton", Time.deltaTime);
+    if(pressed) Invoke("ReleaseButton", Time.deltaTime);
   }
 
   /// <summary>

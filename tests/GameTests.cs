@@ -164,7 +164,10 @@ public class GameTests
     {
         Enter(1);
         int hints = SaveController.player.hintNum;
-        Play.Run("tap HintButton", "wait 2");
+        Play.Run("tap HintButton", "wait 0.6");
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Hint"));
+        Game.hintCont.CancelHintCoroutine();
+        Play.Run("wait 2");
         Assert.Equal(hints - 1, SaveController.player.hintNum);
         Assert.Equal((hints - 1).ToString(), Text("Footer/HintButton/HintNum"));
         Assert.Equal(5, GameObject.FindGameObjectsWithTag("Hint").Length);

@@ -163,15 +163,15 @@ public class IndexTests
         stage.Debug_ClearStage1();
         Assert.Equal("star3", Sprite("StageContent/1/StageImage").name);
         Assert.Equal("star0", Sprite("StageContent/4/StageImage").name);
-        for (int i = 0; i < 4; i++) stage.Debug_ClearStage10();
-        Assert.Equal("123/300", Text("StageTotalStar"));
+        for (int i = 0; i < 3; i++) stage.Debug_ClearStage10();
+        Assert.Equal("93/300", Text("StageTotalStar"));
         Assert.NotNull(GameObject.Find("Level2/locked"));
         stage.Debug_ClearStage10();
         Assert.Equal("0/300", Text("Level2/progress/Text"));
         GameObject.Find("Canvas").GetComponent<LevelController>().Debug_OpenLevel();
         Assert.Contains("[IAP] initialized with", Play.Capture(IAPManager.Instance.Debug_ConsumeAllProducts));
         Play.Boot(prefs: Play.Prefs);
-        Assert.Equal(51, SaveController.player.stars.Count(s => s == 3));
+        Assert.Equal(41, SaveController.player.stars.Count(s => s == 3));
         Assert.True(SaveController.player.levelOpen[2]);
         Assert.False(SaveController.player.levelOpen[3]);
     }
@@ -211,9 +211,11 @@ public class IndexTests
     }
 
     [Fact]
-    public void LocalizeFileEncryptionRoundTripsLongTexts()
+    public void EncryptionRoundTripsLongTextsAndGivesBackTheExactBytes()
     {
         var json = "{\"key\": \"" + new string('x', 2001) + "\"}";
         Assert.Equal(json, LocalizationManager.DecryptLocalizeFile(LocalizationManager.EncryptLocalizeFile(json)));
+        var bytes = new byte[] { 1, 2, 3 };
+        Assert.Equal(bytes, Belravio.AesCryptography.Decrypt(Belravio.AesCryptography.Encrypt(bytes, "key", "iv"), "key", "iv"));
     }
 }

@@ -42,6 +42,10 @@ namespace UnityEngine.Networking {
             return op;
         }
 
+        // The response is read whole in SendWebRequest; nothing stays open.
+        public void Dispose() {
+        }
+
         private static string MapHost(string url) {
             var host = Environment.GetEnvironmentVariable("ROLL_WEB_HOST");
             Uri uri;

@@ -72,6 +72,7 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public static float Min(float a, float b) { return Math.Min(a, b); }
+        public static int Max(int a, int b) { return Math.Max(a, b); }
         public static int Abs(int value) { return Math.Abs(value); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }

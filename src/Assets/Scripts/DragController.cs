@@ -176,16 +176,16 @@ public class DragController : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 
 			if (dir == "x") {
 				if (difX * difX < iTweenMoveLimit * iTweenMoveLimit) {
-					targetBlock.rectTransform.anchoredPosition = new Vector3 (targetBlock.rectTransform.anchoredPosition.x + deltaX, targetBlock.rectTransform.anchoredPosition.y);
-					pre_deltaX += deltaX;
+					targetBlock.rectTransform.anchoredPosition = new Vector3 (targetBlock.rectTransform.anchoredPosition.x + deltaX - pre_deltaX, targetBlock.rectTransform.anchoredPosition.y);
+					pre_deltaX = deltaX;
 					return;
 				} else {
 					targetBlock.nowPosition.x += dir2;
 				}
 			} else {
 				if (difY * difY < iTweenMoveLimit * iTweenMoveLimit) {
-					targetBlock.rectTransform.anchoredPosition = new Vector3 (targetBlock.rectTransform.anchoredPosition.x, targetBlock.rectTransform.anchoredPosition.y + deltaY);
-					pre_deltaY += deltaY;
+					targetBlock.rectTransform.anchoredPosition = new Vector3 (targetBlock.rectTransform.anchoredPosition.x, targetBlock.rectTransform.anchoredPosition.y + deltaY - pre_deltaY);
+					pre_deltaY = deltaY;
 					return;
 				} else {
 					targetBlock.nowPosition.y += dir2;

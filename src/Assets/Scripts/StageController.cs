@@ -134,7 +134,7 @@ public class StageController : MonoBehaviour
 		
 		int sum = 0;
 		for (int i = LevelController.now*100; i < LevelController.now*100+100; i++) {
-			sum += SaveController.player.stars [i];
+			sum += Mathf.Max (SaveController.player.stars [i], 0);
 		}
 		
 		//ある程度進んだら
@@ -164,7 +164,7 @@ public class StageController : MonoBehaviour
 		
 		int sum = 0;
 		for (int i = LevelController.now*100; i < LevelController.now*100+100; i++) {
-			sum += SaveController.player.stars [i];
+			sum += Mathf.Max (SaveController.player.stars [i], 0);
 		}
 		
 		//ある程度進んだら

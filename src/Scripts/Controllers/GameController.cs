@@ -608,6 +608,7 @@ public class GameController : MonoBehaviour
                 // レビューしてなかったらダイアログ表示
                 if (SaveController.player.isReview == false)
                 {
+                    reviewLogAction = "LevelOpen";
                     StartCoroutine(ShowReviewDialog(title, message));
                     isReviewDialogOpened = true;
                 }

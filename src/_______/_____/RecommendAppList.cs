@@ -63,6 +63,7 @@ namespace RecommendApp
                         }
                     }
                 }
+                request.Dispose();
 
                 if (isContinuation)
                 {
@@ -98,7 +99,7 @@ namespace RecommendApp
                 rar.SetRecommendApp(appInfo);
 
                 go.transform.SetParent(scrollViewContent.transform);
-                go.transform.localScale = Vector2.one;
+                go.transform.localScale = Vector3.one;
             }
         }
     }
@@ -163,6 +164,7 @@ namespace RecommendApp
                 yield return request.SendWebRequest();
                 if (request.isHttpError || request.isNetworkError || request.responseCode != 200)
                 {
+                    request.Dispose();
                     yield return new WaitForSeconds(1);
                     continue;
                 }
@@ -171,6 +173,7 @@ namespace RecommendApp
 
                 var tex = downloadTexture.texture as Texture2D;
                 iconImage.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero, 1f);
+                request.Dispose();
                 isContinuation = false;
             }
         }

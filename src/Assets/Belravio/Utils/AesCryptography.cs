@@ -68,7 +68,7 @@ namespace Belravio
                 {
                     using (var cStream = new CryptoStream(mStream, decrypt, CryptoStreamMode.Read))
                     {
-                        cStream.ReadAtLeast(decrypted, decrypted.Length, false);
+                        Array.Resize(ref decrypted, cStream.ReadAtLeast(decrypted, decrypted.Length, false));
                     }
                 }
 

@@ -195,6 +195,9 @@ public class HintController : MonoBehaviour {
         if(null != hintCoroutine) {
             StopCoroutine(hintCoroutine);
             hintCoroutine = null;
+            foreach(Transform t in dragCont.transform) {
+                if(t.gameObject.CompareTag("Hint")) t.gameObject.SetActive(true);
+            }
         }
     }
 }
