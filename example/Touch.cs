@@ -17,7 +17,7 @@ public static class Touch
         string arg = parts.Length > 1 ? parts[1].Trim() : null;
         switch (parts[0])
         {
-            case "tap": Tap(arg); break;
+            case "tap" when arg != null: Tap(arg); break;
             case "drag" when Regex.IsMatch(arg ?? "", @"^\d+,\d+ \S+$"): Drag(arg); break;
             case "wait" when float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds): Host.Run(seconds); return;
             case "background" when float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var away): Background(away); break;
