@@ -516,9 +516,9 @@ public class DragController : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 	/// </summary>
 	public void StartBallAnime () {
 
-		GameObject[] MessageBlocks = GameObject.FindGameObjectsWithTag ("Hint");
-		for (int i = 0; i < MessageBlocks.Length; i++) {
-			DestroyObject(MessageBlocks [i]);
+		GameObject[] hintBlocks = GameObject.FindGameObjectsWithTag ("Hint");
+		for (int i = 0; i < hintBlocks.Length; i++) {
+			DestroyObject(hintBlocks [i]);
 		}
 
 		ballObj.enabled = true;

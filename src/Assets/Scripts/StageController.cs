@@ -62,11 +62,11 @@ public class StageController : MonoBehaviour
 			}
 			
 			//ヒントステージのバッジ表示
-			GameObject i_obj = obj.transform.Find ("HintStageBadgeImage").gameObject;
+			GameObject badgeObj = obj.transform.Find ("HintStageBadgeImage").gameObject;
 			if (HintStage.IsHintStage (i + 1) && SaveController.player.stars [LevelController.now * 100 + i] == -1) {
-				i_obj.SetActive (true);
+				badgeObj.SetActive (true);
 			} else {
-				i_obj.SetActive (false);
+				badgeObj.SetActive (false);
 			}
 			
 			obj.transform.Find ("StageText").GetComponent<Text> ().text = (i + 1).ToString ();

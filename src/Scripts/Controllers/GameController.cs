@@ -681,8 +681,8 @@ public class GameController : MonoBehaviour
             }
         }
 
-        int xtart_stage = RemoteSettings.GetInt("next_interstitial_start_stage", 3);
-        if (allClear >= xtart_stage &&
+        int start_stage = RemoteSettings.GetInt("next_interstitial_start_stage", 3);
+        if (allClear >= start_stage &&
             RemoteSettings.GetBool("interstitial_before_dialog", false))
         {
             AdSwitcher.InterstitialNext.Show();
