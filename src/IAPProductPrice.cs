@@ -58,7 +58,7 @@ public class IAPProductPrice : MonoBehaviour {
         switch (productCategory)
         {
             case IAPManager.ProductCategory.RemoveAd:
-                metadata = IAPManager.Instance.GetMetadata("com.taldanor.roll.remove_ad");
+                metadata = IAPManager.Instance.GetMetadata(IAPManager.IDs.RemoveAd);
                 break;
 
             case IAPManager.ProductCategory.UnlockLevel:

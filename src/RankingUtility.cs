@@ -120,7 +120,7 @@ public static class RankingUtility {
 			for (int l = 0; l < levelNum; l++) {
 				var clearCount = 0;
 				for (int stage = 0; stage < stageNum; stage++) {
-					if(SaveController.player.stars [l * 100 + stage] > 0){
+					if(SaveController.player.stars [l * stageNum + stage] > 0){
 						clearCount++;
 						clearCountAll++;
 					}

@@ -325,7 +325,7 @@ public class DragController : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 			}
 		}
 
-		if(maxCount==3){
+		if(maxCount==maxCount_4x4){
 			ballObj.transform.localScale = new Vector2 (1.25f, 1.25f);
 		}else{
 			ballObj.transform.localScale = new Vector2 (1f, 1f);

@@ -257,7 +257,7 @@ public class GameController : MonoBehaviour
 
             if (playing)
             {
-                if (DateTime.UtcNow.Ticks - pauseStartTime > 600000000) // 1分
+                if (DateTime.UtcNow.Ticks - pauseStartTime > TimeSpan.TicksPerMinute) // 1分
                 {
                     onPauseDialogClose = delegate()
                     {
