@@ -138,7 +138,7 @@ public static class RankingUtility {
 			}
 
 			if (clearCountAll > 0) {
-				RankingUtility.reportProgress ("achievement_clear_all_stages", (float)clearCountAll / (float)(levelNum * stageNum) * 100, null);
+				RankingUtility.reportProgress ("achievement_clear_all_stages", (float)clearCountAll / (levelNum * stageNum) * 100, null);
 			}
 			
 			Destroy (gameObject);

@@ -171,7 +171,7 @@ namespace RecommendApp
 
                 iconImage.gameObject.SetActive(true);
 
-                var tex = downloadTexture.texture as Texture2D;
+                var tex = downloadTexture.texture;
                 iconImage.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.zero, 1f);
                 request.Dispose();
                 isContinuation = false;

@@ -527,12 +527,6 @@ public class DragController : MonoBehaviour, IDragHandler, IBeginDragHandler, IE
 		} else {
 			ballSpeed = goalBallAnimeSpeed;
 		}
-
-		if(maxCount==maxCount_4x4){
-			ballSpeed = goalBallAnimeSpeed*1.25f;
-		}else{
-			ballSpeed = goalBallAnimeSpeed;
-		}
 		iTween.MoveTo (ballObj.gameObject, iTween.Hash (
 			"path", this.ballPath,
 			"speed", ballSpeed,
